@@ -190,6 +190,7 @@ namespace sprocket
         {
           // The key is the current tick count; a key that already exists makes Add throw.
           result.Add(DateTime.Now.Ticks.ToString(), ex.ToString());
+          success = false;
         }
       }
 

@@ -1,9 +1,5 @@
 using System.Collections.ObjectModel;
 using Suplex.Security;
-using Suplex.Security.ObjectModel;
-using Suplex.Security.Authorization;
-using Suplex.Security.Authorization.ObjectModel;
-using Suplex.Security.Authorization.Services;
 
 namespace Suplex.Forms.ObjectModel
 {
