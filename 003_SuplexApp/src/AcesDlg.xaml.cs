@@ -418,7 +418,7 @@ namespace SuplexApp
 			// the one just cleared; the checkboxes then show what evaluation grants.
 			_sd.Clear();
 
-			Type aceType = _splxCore.GetType(string.Format("Suplex.Security.{0}Ace", _ace.AceType));
+			Type aceType = _splxCore.GetType(string.Format("Suplex.Forms.ObjectModel.{0}Ace", _ace.AceType));
 
 			IAccessControlEntry ace = (IAccessControlEntry)Activator.CreateInstance(aceType);
 			ace.Allowed = true;
@@ -532,6 +532,7 @@ namespace SuplexApp
 		private void cmdRemove_Click(object sender, RoutedEventArgs e)
 		{
 			_aces.RemoveAt(_aceIndex);
+			InitDlg(_mode, _aces, null);
 		}
 
 		private bool CheckReady()
