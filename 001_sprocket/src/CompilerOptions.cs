@@ -63,8 +63,7 @@ namespace sprocket
       References = @"x.x;y.y";
       Version = @"v3.5";
       UTF8Encoding encoding = new UTF8Encoding(false); // suppress preamble
-      string xml = XmlUtils.Serialize<CompilerOptions>(this, true, true, false, encoding);
-      return xml;
+      return XmlUtils.Serialize<CompilerOptions>(this, true, true, false, encoding);
     }
 
     /// <summary>

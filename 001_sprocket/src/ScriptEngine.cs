@@ -39,10 +39,10 @@ namespace sprocket
     /// </summary>
     ~ScriptEngine()
     {
-      foreach (string templateName in _assemblyCache.Keys)
+      foreach (string fileName in _assemblyCache.Keys)
       {
-        if (File.Exists(templateName))
-          try { File.Delete(templateName); }
+        if (File.Exists(fileName))
+          try { File.Delete(fileName); }
           catch { }
       }
     }
@@ -223,13 +223,13 @@ namespace sprocket
         tsql = Regex.Replace(tsql, "@SCHEMA_NAME", curSchema);
       }
 
-      DataSet tst = da.GetDataSet(tsql);
+      DataSet resultDS = da.GetDataSet(tsql);
       // Only tables with both "key" and "value" columns are read; later rows overwrite earlier
       // ones with the same key.
-      foreach (DataTable tt in tst.Tables)
-        if (tt.Columns.Contains("key") && tt.Columns.Contains("value"))
+      foreach (DataTable table in resultDS.Tables)
+        if (table.Columns.Contains("key") && table.Columns.Contains("value"))
           // spin through data rows; adding or replacing key-pair values in result collection
-          foreach (DataRow row in tt.Rows)
+          foreach (DataRow row in table.Rows)
             result[row["key"].ToString()] = row["value"].ToString();
     }
     #endregion
