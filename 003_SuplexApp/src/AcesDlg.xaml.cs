@@ -337,7 +337,7 @@ namespace SuplexApp
 			foreach (CheckBox cb in lstRight.Items)
 			{
 				// A right is checked only when every bit of its value is set in the entry's mask.
-				cb.IsChecked = ((int)(object)ace.Right & (int)cb.Content) == (int)cb.Content;
+				cb.IsChecked = ((int)ace.Right & (int)cb.Content) == (int)cb.Content;
 			}
 
 			_suppressRightsEval = false;
